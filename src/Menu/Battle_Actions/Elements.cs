@@ -1,0 +1,10 @@
+using UnityEngine;
+
+//this enum is used to set the monsters or player elements
+public enum Element
+{
+    Fire,
+    Water,
+    Earth,
+    Air
+}

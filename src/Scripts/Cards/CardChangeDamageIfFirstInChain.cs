@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class CardChangeDamageIfFirstInChain : Card
+{
+    [SerializeField] private int newDamage;
+
+    protected override string SetDefaultEffectText() => $"If this card is first in the chain change damage to {newDamage}";
+
+    public override EffectResult Effect(EffectInfo effectInfo)
+    {
+        if (effectInfo.currentChainIndex == 0)
+        {
+            SetCurrentDamage(newDamage);
+        }
+
+        return null;
+    }
+}

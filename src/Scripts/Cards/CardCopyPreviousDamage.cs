@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class CardCopyPreviousDamage : Card
+{
+    protected override string SetDefaultEffectText() => "Same damage as card before";
+
+    public override EffectResult Effect(EffectInfo effectInfo)
+    {
+        if (effectInfo.currentChainIndex != 0)
+        {
+            SetCurrentDamage(effectInfo.chainCards[effectInfo.currentChainIndex - 1].CurrentDamage);
+        }
+
+        return null;
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class CardMultiNextCardDamage : Card
+{
+    [SerializeField] private int multi;
+
+    protected override string SetDefaultEffectText() => $"x{multi} next card’s damage";
+
+    public override EffectResult Effect(EffectInfo effectInfo)
+    {
+        if (effectInfo.currentChainIndex != effectInfo.chainCards.Count - 1)
+        {
+            Card nextCard = effectInfo.chainCards[effectInfo.currentChainIndex + 1];
+            nextCard.SetCurrentDamage(nextCard.CurrentDamage * multi);
+        }
+
+        return null;
+    }
+}

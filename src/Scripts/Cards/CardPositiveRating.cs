@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CardPositiveRating : Card
+{
+    protected override string SetDefaultEffectText() => "Give a positive rating";
+}

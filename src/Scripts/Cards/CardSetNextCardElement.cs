@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class CardSetNextCardElement : Card
+{
+    [SerializeField] private Element newElement;
+
+    protected override string SetDefaultEffectText() => "Makes next card " + newElement.ToString();
+
+    public override EffectResult Effect(EffectInfo effectInfo)
+    {
+        if (effectInfo.currentChainIndex != effectInfo.chainCards.Count - 1)
+        {
+            effectInfo.chainCards[effectInfo.currentChainIndex + 1].SetCurrentElement(newElement);
+        }
+
+        return null;
+    }
+}

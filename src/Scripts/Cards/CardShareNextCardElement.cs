@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class CardShareNextCardElement : Card
+{
+    protected override string SetDefaultEffectText() => "Shares element with next card";
+
+    public override EffectResult Effect(EffectInfo effectInfo)
+    {
+        if (effectInfo.currentChainIndex != effectInfo.chainCards.Count - 1)
+        {
+            effectInfo.chainCards[effectInfo.currentChainIndex + 1].SetCurrentElement(CurrentElement);
+        }
+
+        return null;
+    }
+}

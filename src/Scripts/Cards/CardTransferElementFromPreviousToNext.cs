@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class CardTransferElementFromPreviousToNext : Card
+{
+    protected override string SetDefaultEffectText() => "Transfer previous cards element to next card";
+
+    public override EffectResult Effect(EffectInfo effectInfo)
+    {
+        if (effectInfo.currentChainIndex != 0 && effectInfo.currentChainIndex != effectInfo.chainCards.Count - 1)
+        {
+            effectInfo.chainCards[effectInfo.currentChainIndex + 1].SetCurrentElement(effectInfo.chainCards[effectInfo.currentChainIndex - 1].CurrentElement);
+        }
+
+        return null;
+    }
+}

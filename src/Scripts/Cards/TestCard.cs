@@ -1,0 +1,4 @@
+public class TestCard : Card
+{
+    protected override string SetDefaultEffectText() => "Effect Text";
+}
