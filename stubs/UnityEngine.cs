@@ -68,9 +68,9 @@ namespace UnityEngine
         {
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var copy = Copy(original, map);
-            foreach (var (from, to) in map)
+            foreach (var (from, to) in map.Where(pair => pair.Key is Component))
             {
-                for (var type = from.GetType(); from is Component && type != typeof(Component); type = type.BaseType)
+                for (var type = from.GetType(); type != typeof(Component); type = type.BaseType)
                 {
                     foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
