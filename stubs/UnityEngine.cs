@@ -57,7 +57,7 @@ namespace UnityEngine
     {
         public static int Min(int a, int b) => Math.Min(a, b);
 
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
+        public static int RoundToInt(float f) => (int)Math.Round(f);
     }
 
     public class Object

@@ -74,9 +74,12 @@ public class GameTests
         Assert.Contains("element display: Fire", view);
     }
 
-    [Fact]
-    public void ACardIsPickedUpFollowsTheMouseAndIsDroppedOnASlot()
+    [Theory]
+    [InlineData(2f)]
+    [InlineData(1.1f)]
+    public void ACardIsPickedUpFollowsTheMouseAndIsDroppedOnASlot(float cardSpacing)
     {
+        typeof(Board).GetProperty(nameof(Board.CardSpacing)).SetValue(Board, cardSpacing);
         Click(Program.TitleScreen);
         var card = Board.HandCards[1];
         var (x, y) = Program.ScreenPosition(Board.HandCardSlots[1]);

@@ -219,6 +219,6 @@ public class Board : MonoBehaviour
 
     public int GetCardSlotIndex(GameObject cardSlot)
     {
-        return Mathf.FloorToInt((cardSlot.transform.position.x + (CardSpacing * cardSlots / 2) - CardSpacing / 2) / CardSpacing);
+        return Mathf.RoundToInt((cardSlot.transform.position.x + (CardSpacing * cardSlots / 2) - CardSpacing / 2) / CardSpacing);
     }
 }
