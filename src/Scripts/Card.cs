@@ -31,13 +31,13 @@ public abstract class Card : MonoBehaviour
 
     public void ResetCard()
     {
-        SetEffectText(SetDefaultEffectText());
+        SetEffectText(GetDefaultEffectText());
         SetCurrentElement(Element);
         SetCurrentDamage(Damage);
         currentEffects = new() { Effect };
     }
 
-    protected abstract string SetDefaultEffectText();
+    protected abstract string GetDefaultEffectText();
 
     public virtual EffectResult Effect(EffectInfo effectInfo)
     {

@@ -4,7 +4,7 @@ public class CardChangeDamageIfFirstInChain : Card
 {
     [SerializeField] private int newDamage;
 
-    protected override string SetDefaultEffectText() => $"If this card is first in the chain change damage to {newDamage}";
+    protected override string GetDefaultEffectText() => $"If this card is first in the chain change damage to {newDamage}";
 
     public override EffectResult Effect(EffectInfo effectInfo)
     {

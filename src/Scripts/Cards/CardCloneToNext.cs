@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CardCloneToNext : Card
 {
-    protected override string SetDefaultEffectText() => "Clone this card onto the next card";
+    protected override string GetDefaultEffectText() => "Clone this card onto the next card";
 
     public override EffectResult Effect(EffectInfo effectInfo)
     {

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CardCopyPreviousDamage : Card
 {
-    protected override string SetDefaultEffectText() => "Same damage as card before";
+    protected override string GetDefaultEffectText() => "Same damage as card before";
 
     public override EffectResult Effect(EffectInfo effectInfo)
     {

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CardCopyPreviousElement : Card
 {
-    protected override string SetDefaultEffectText() => "Same element as card before";
+    protected override string GetDefaultEffectText() => "Same element as card before";
 
     public override EffectResult Effect(EffectInfo effectInfo)
     {

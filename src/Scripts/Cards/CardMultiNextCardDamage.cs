@@ -4,7 +4,7 @@ public class CardMultiNextCardDamage : Card
 {
     [SerializeField] private int multi;
 
-    protected override string SetDefaultEffectText() => $"x{multi} next card’s damage";
+    protected override string GetDefaultEffectText() => $"x{multi} next card’s damage";
 
     public override EffectResult Effect(EffectInfo effectInfo)
     {

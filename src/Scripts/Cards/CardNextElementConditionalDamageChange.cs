@@ -5,7 +5,7 @@ public class CardNextElementConditionalDamageChange : Card
     [SerializeField] private Element nextElement;
     [SerializeField] private int newDamage;
 
-    protected override string SetDefaultEffectText() => $"If next card is {nextElement.ToString()} change this cards damage to {newDamage}";
+    protected override string GetDefaultEffectText() => $"If next card is {nextElement.ToString()} change this cards damage to {newDamage}";
 
     public override EffectResult Effect(EffectInfo effectInfo)
     {

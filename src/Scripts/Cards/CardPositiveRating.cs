@@ -2,5 +2,5 @@ using UnityEngine;
 
 public class CardPositiveRating : Card
 {
-    protected override string SetDefaultEffectText() => "Give a positive rating";
+    protected override string GetDefaultEffectText() => "Give a positive rating";
 }

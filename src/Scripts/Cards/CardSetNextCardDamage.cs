@@ -4,7 +4,7 @@ public class CardSetNextCardDamage : Card
 {
     [SerializeField] private int newDamage;
 
-    protected override string SetDefaultEffectText() => "Makes next card damage " + newDamage;
+    protected override string GetDefaultEffectText() => "Makes next card damage " + newDamage;
 
     public override EffectResult Effect(EffectInfo effectInfo)
     {

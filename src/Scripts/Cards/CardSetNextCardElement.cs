@@ -4,7 +4,7 @@ public class CardSetNextCardElement : Card
 {
     [SerializeField] private Element newElement;
 
-    protected override string SetDefaultEffectText() => "Makes next card " + newElement.ToString();
+    protected override string GetDefaultEffectText() => "Makes next card " + newElement.ToString();
 
     public override EffectResult Effect(EffectInfo effectInfo)
     {

@@ -4,7 +4,7 @@ public class CardShareElementAndMultiNext : Card
 {
     [SerializeField] private int multi;
 
-    protected override string SetDefaultEffectText() => $"Shares element with next card & x{multi} next card’s damage";
+    protected override string GetDefaultEffectText() => $"Shares element with next card & x{multi} next card’s damage";
 
     public override EffectResult Effect(EffectInfo effectInfo)
     {

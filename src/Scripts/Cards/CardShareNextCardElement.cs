@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CardShareNextCardElement : Card
 {
-    protected override string SetDefaultEffectText() => "Shares element with next card";
+    protected override string GetDefaultEffectText() => "Shares element with next card";
 
     public override EffectResult Effect(EffectInfo effectInfo)
     {

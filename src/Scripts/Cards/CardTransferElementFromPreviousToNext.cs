@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CardTransferElementFromPreviousToNext : Card
 {
-    protected override string SetDefaultEffectText() => "Transfer previous cards element to next card";
+    protected override string GetDefaultEffectText() => "Transfer previous cards element to next card";
 
     public override EffectResult Effect(EffectInfo effectInfo)
     {

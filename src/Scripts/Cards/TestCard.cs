@@ -1,4 +1,4 @@
 public class TestCard : Card
 {
-    protected override string SetDefaultEffectText() => "Effect Text";
+    protected override string GetDefaultEffectText() => "Effect Text";
 }
