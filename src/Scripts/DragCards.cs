@@ -24,8 +24,8 @@ public class DragCards : MonoBehaviour
     [SerializeField] private GameObject fullHoveringHandSprite;
 
     private GameObject heldCard;
-    private bool heldCardisFromChain;
-    private int heldCardindex;
+    private bool heldCardIsFromChain;
+    private int heldCardIndex;
     private HandState handState;
     private GameObject handPincer;
 
@@ -68,8 +68,8 @@ public class DragCards : MonoBehaviour
 
                     GameObject cardSlot = collider.transform.parent.gameObject;
 
-                    heldCardisFromChain = board.IsCardSlotInChain(cardSlot);
-                    heldCardindex = board.GetCardSlotIndex(cardSlot);
+                    heldCardIsFromChain = board.IsCardSlotInChain(cardSlot);
+                    heldCardIndex = board.GetCardSlotIndex(cardSlot);
                     heldCard = collider.gameObject;
                     heldCard.transform.parent = hand.transform;
                     heldCard.transform.localPosition = Vector3.zero;
@@ -96,7 +96,7 @@ public class DragCards : MonoBehaviour
                 {
                     GameObject cardSlot = collider.gameObject;
 
-                    board.MoveCard(!heldCardisFromChain, heldCardindex, !board.IsCardSlotInChain(cardSlot), board.GetCardSlotIndex(cardSlot));
+                    board.MoveCard(!heldCardIsFromChain, heldCardIndex, !board.IsCardSlotInChain(cardSlot), board.GetCardSlotIndex(cardSlot));
 
                     heldCard.GetComponent<SortingGroup>().sortingOrder = 12;
                     heldCard = null;
