@@ -16,7 +16,7 @@ public class Board : MonoBehaviour
     public List<Card> ChainCards { get; private set; } = new List<Card>();
     public List<GameObject> ChainCardSlots { get; private set; } = new List<GameObject>();
 
-    private int cardSlots;
+    private int cardSlotCount;
     private int chainSize;
 
     public Action OnCompleteChain;
@@ -33,26 +33,26 @@ public class Board : MonoBehaviour
             Destroy(ChainCardSlots[i]);
         }
 
-        cardSlots = cards.Length;
+        cardSlotCount = cards.Length;
         chainSize = 0;
 
-        HandCards = new List<Card>(cardSlots);
-        ChainCards = new List<Card>(cardSlots);
-        HandCardSlots = new List<GameObject>(cardSlots);
-        ChainCardSlots = new List<GameObject>(cardSlots);
+        HandCards = new List<Card>(cardSlotCount);
+        ChainCards = new List<Card>(cardSlotCount);
+        HandCardSlots = new List<GameObject>(cardSlotCount);
+        ChainCardSlots = new List<GameObject>(cardSlotCount);
 
-        for (int i = 0; i < cardSlots; i++)
+        for (int i = 0; i < cardSlotCount; i++)
         {
-            float position = (CardSpacing * i) - ((CardSpacing * cardSlots) / 2f) + (CardSpacing / 2);
+            float position = (CardSpacing * i) - ((CardSpacing * cardSlotCount) / 2f) + (CardSpacing / 2);
             var cardslot = Instantiate(cardSlot, new Vector3(position, chainRowHeight), Quaternion.identity);
             ChainCardSlots.Add(cardslot);
             if (i > 0) cardslot.SetActive(false);
             ChainCards.Add(null);
         }
 
-        for (int i = 0; i < cardSlots; i++)
+        for (int i = 0; i < cardSlotCount; i++)
         {
-            float position = (CardSpacing * i) - ((CardSpacing * cardSlots) / 2f) + (CardSpacing / 2);
+            float position = (CardSpacing * i) - ((CardSpacing * cardSlotCount) / 2f) + (CardSpacing / 2);
             var cardslot = Instantiate(cardSlot, new Vector3(position, handRowHeight), Quaternion.identity);
             HandCardSlots.Add(cardslot);
 
@@ -70,10 +70,10 @@ public class Board : MonoBehaviour
         {
             ChainCardSlots[chainSize - 1].transform.GetChild(0).gameObject.SetActive(false);
 
-            MoveFromChainToHand(0, cardSlots - 1);
+            MoveFromChainToHand(0, cardSlotCount - 1);
         }
 
-        for (int i = 0; i < cardSlots; i++)
+        for (int i = 0; i < cardSlotCount; i++)
         {
             HandCards[i].ResetCard();
         }
@@ -90,10 +90,10 @@ public class Board : MonoBehaviour
 
         if (chainSize != 0) ChainCardSlots[chainSize].GetComponent<Animator>().SetTrigger("Link");
         chainSize++;
-        AkSoundEngine.SetRTPCValue("chain_intensity", (float)chainSize / (float)cardSlots);
+        AkSoundEngine.SetRTPCValue("chain_intensity", (float)chainSize / (float)cardSlotCount);
         AkSoundEngine.PostEvent("card_place", gameObject);
-        if (chainSize == cardSlots) OnCompleteChain.Invoke();
-        else if (chainSize <= cardSlots - 1) ChainCardSlots[chainSize].SetActive(true);
+        if (chainSize == cardSlotCount) OnCompleteChain.Invoke();
+        else if (chainSize <= cardSlotCount - 1) ChainCardSlots[chainSize].SetActive(true);
     }
 
     public void MoveFromChainToHand(int chainCardIndex, int handCardIndex)
@@ -137,8 +137,8 @@ public class Board : MonoBehaviour
 
         if (chainSize != 0) ChainCardSlots[chainSize - 1].GetComponent<Animator>().SetTrigger("Unlink");
         chainSize--;
-        AkSoundEngine.SetRTPCValue("chain_intensity", (float)chainSize / (float)cardSlots);
-        if (chainSize <= cardSlots - 2) ChainCardSlots[chainSize + 1].SetActive(false);
+        AkSoundEngine.SetRTPCValue("chain_intensity", (float)chainSize / (float)cardSlotCount);
+        if (chainSize <= cardSlotCount - 2) ChainCardSlots[chainSize + 1].SetActive(false);
     }
 
     public void MoveFromHandToHand(int oldCardIndex, int newCardIndex)
@@ -166,7 +166,7 @@ public class Board : MonoBehaviour
 
         MoveCardObject(ChainCards, ChainCardSlots, movedCard, newCardIndex);
 
-        if (chainSize == cardSlots) OnCompleteChain.Invoke();
+        if (chainSize == cardSlotCount) OnCompleteChain.Invoke();
     }
 
     private void ShiftCards(List<Card> cards, List<GameObject> cardSlots, int fromIndex, int toIndex)
@@ -219,6 +219,6 @@ public class Board : MonoBehaviour
 
     public int GetCardSlotIndex(GameObject cardSlot)
     {
-        return Mathf.RoundToInt((cardSlot.transform.position.x + (CardSpacing * cardSlots / 2) - CardSpacing / 2) / CardSpacing);
+        return Mathf.RoundToInt((cardSlot.transform.position.x + (CardSpacing * cardSlotCount / 2) - CardSpacing / 2) / CardSpacing);
     }
 }
