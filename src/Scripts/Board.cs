@@ -44,19 +44,19 @@ public class Board : MonoBehaviour
         for (int i = 0; i < cardSlotCount; i++)
         {
             float position = (CardSpacing * i) - ((CardSpacing * cardSlotCount) / 2f) + (CardSpacing / 2);
-            var cardslot = Instantiate(cardSlot, new Vector3(position, chainRowHeight), Quaternion.identity);
-            ChainCardSlots.Add(cardslot);
-            if (i > 0) cardslot.SetActive(false);
+            var newCardSlot = Instantiate(cardSlot, new Vector3(position, chainRowHeight), Quaternion.identity);
+            ChainCardSlots.Add(newCardSlot);
+            if (i > 0) newCardSlot.SetActive(false);
             ChainCards.Add(null);
         }
 
         for (int i = 0; i < cardSlotCount; i++)
         {
             float position = (CardSpacing * i) - ((CardSpacing * cardSlotCount) / 2f) + (CardSpacing / 2);
-            var cardslot = Instantiate(cardSlot, new Vector3(position, handRowHeight), Quaternion.identity);
-            HandCardSlots.Add(cardslot);
+            var newCardSlot = Instantiate(cardSlot, new Vector3(position, handRowHeight), Quaternion.identity);
+            HandCardSlots.Add(newCardSlot);
 
-            var newCard = Instantiate(cards[i], cardslot.transform).GetComponent<Card>();
+            var newCard = Instantiate(cards[i], newCardSlot.transform).GetComponent<Card>();
             HandCards.Add(newCard);
             OnCreateCard(newCard);
         }
