@@ -90,7 +90,7 @@ public class Board : MonoBehaviour
 
         if (chainSize != 0) ChainCardSlots[chainSize].GetComponent<Animator>().SetTrigger("Link");
         chainSize++;
-        AkSoundEngine.SetRTPCValue("chain_intensity", (float)chainSize / (float)cardSlotCount);
+        AkSoundEngine.SetRTPCValue("chain_intensity", (float)chainSize / cardSlotCount);
         AkSoundEngine.PostEvent("card_place", gameObject);
         if (chainSize == cardSlotCount) OnCompleteChain.Invoke();
         else if (chainSize <= cardSlotCount - 1) ChainCardSlots[chainSize].SetActive(true);
@@ -137,7 +137,7 @@ public class Board : MonoBehaviour
 
         if (chainSize != 0) ChainCardSlots[chainSize - 1].GetComponent<Animator>().SetTrigger("Unlink");
         chainSize--;
-        AkSoundEngine.SetRTPCValue("chain_intensity", (float)chainSize / (float)cardSlotCount);
+        AkSoundEngine.SetRTPCValue("chain_intensity", (float)chainSize / cardSlotCount);
         if (chainSize <= cardSlotCount - 2) ChainCardSlots[chainSize + 1].SetActive(false);
     }
 
